@@ -16,11 +16,12 @@ MBSubModuleBase.LoadSubModules(AppContext.BaseDirectory);
 
 var screen = new PartyScreenLogic();
 var items = screen.RightOwnerParty.ItemRoster;
-items.AddToCounts(new EquipmentElement(new ItemObject("Hunter", horse, 500)), 2, true);
-items.AddToCounts(new EquipmentElement(sumpter), 2, true);
-items.AddToCounts(new EquipmentElement(new ItemObject("Courser", horse, 300)), 2, true);
-items.AddToCounts(new EquipmentElement(new ItemObject("Saddle horse", horse, 200)), 3, true);
-items.AddToCounts(new EquipmentElement(new ItemObject("Sword", new ItemCategory(), 50)), 1, true);
+void Add(ItemObject item, int amount) => items.AddToCounts(new EquipmentElement(item), amount, true);
+Add(new ItemObject("Hunter", horse, 500), 2);
+Add(sumpter, 2);
+Add(new ItemObject("Courser", horse, 300), 2);
+Add(new ItemObject("Saddle horse", horse, 200), 3);
+Add(new ItemObject("Sword", new ItemCategory(), 50), 1);
 
 Console.WriteLine($"Horses for upgrades (Sumpter horse locked): {new PartyCharacterVM().GetNumOfCategoryItemPartyHas(items, horse)}");
 screen.RemoveItemFromItemRoster(horse, 4);
