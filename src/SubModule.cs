@@ -35,17 +35,17 @@ namespace LockedNotUpgrade
                     .GetLocks();
                 // Locks are narrowed to this category first so the filter loop below runs only
                 // over relevant items.
-                EquipmentElement[] myArray = _locks.ToArray();
-                myArray = myArray.Where(val => val.Item.ItemCategory == itemCategory).ToArray();
+                EquipmentElement[] lockedItems = _locks.ToArray();
+                lockedItems = lockedItems.Where(val => val.Item.ItemCategory == itemCategory).ToArray();
                 ItemRosterElement[] elements = items.Where(val => val.EquipmentElement.Item.ItemCategory == itemCategory).ToArray();
 
-                if (myArray.Length > 0) {
+                if (lockedItems.Length > 0) {
                    
-                    for (int i = 0; i < myArray.Length; i++)
+                    for (int i = 0; i < lockedItems.Length; i++)
                     {
                         // A locked item is dropped by Item alone, so every stack of that item
                         // leaves the count, whatever its other equipment state.
-                        elements = elements.Where(val => val.EquipmentElement.Item != myArray[i].Item).ToArray();
+                        elements = elements.Where(val => val.EquipmentElement.Item != lockedItems[i].Item).ToArray();
                     }
                 }
 
@@ -71,7 +71,7 @@ namespace LockedNotUpgrade
             {
                 var _locks = Campaign.Current.GetCampaignBehavior<IInventoryLockTracker>()
                     .GetLocks();
-                EquipmentElement[] myArray = _locks.ToArray();
+                EquipmentElement[] lockedItems = _locks.ToArray();
                 int num = numOfItemsLeftToRemove;
                 ItemRosterElement[] array = __instance.RightOwnerParty.ItemRoster.GetCopyOfAllElements();
                 int count = __instance.RightOwnerParty.ItemRoster.Count;
@@ -83,15 +83,15 @@ namespace LockedNotUpgrade
 
                 
 
-                if (myArray != null) {
+                if (lockedItems != null) {
 
 
-                    for (int i = 0; i < myArray.Length; i++)
+                    for (int i = 0; i < lockedItems.Length; i++)
                     {
 
                         // The lambda captures the loop variable i, but ToArray runs it at once, so
                         // each pass filters with the current lock before i moves on.
-                        array2 = array2.Where(val => val.EquipmentElement.Item != myArray[i].Item)
+                        array2 = array2.Where(val => val.EquipmentElement.Item != lockedItems[i].Item)
                             .ToArray();
 
                     }
